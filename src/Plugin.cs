@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using BepInEx;
 using BepInEx.Configuration;
 using BepInEx.Logging;
@@ -98,10 +99,11 @@ internal static class ItemContainerComponentInitializePatch
 {
     /// <summary>
     /// Keyed by the native pointer of each storage-class entry, holding its first-seen stack size,
-    /// so Initialize running again on a shared entry scales from the stored value instead of
+    /// so Initialize running again on an entry scales from the stored value instead of
     /// multiplying an already raised one.
     /// </summary>
     private static readonly Hashtable OriginalStackSizes = new Hashtable();
+    private static readonly HashSet<nint> Copies = new HashSet<nint>();
     [HarmonyPostfix]
     private static void Postfix(ItemContainerComponent __instance)
     {
@@ -112,6 +114,24 @@ internal static class ItemContainerComponentInitializePatch
         ItemContainerType containerType = __instance.container.containerType;
         if (containerType == null || containerType.storageClasses == null) return;
         Il2CppReferenceArray<ItemContainerType.StorageClassData> classes = containerType.storageClasses;
+        // A container whose limits change scales its own copy of the type, so the shared asset keeps
+        // its original limits for containers with other item names and for carts. A size of 1 left
+        // unchanged means every size is left unchanged.
+        if (!Copies.Contains(containerType.Pointer) && StorageRules.StackSizeFor(__instance.container, 1) != 1)
+        {
+            ItemContainerType copy = Object.Instantiate(containerType);
+            copy.storageClasses = new Il2CppReferenceArray<ItemContainerType.StorageClassData>(classes.Length);
+            for (int i = 0; i < classes.Length; i++)
+            {
+                if (classes[i] == null) continue;
+                copy.storageClasses[i] = new ItemContainerType.StorageClassData();
+                copy.storageClasses[i].storageClass = classes[i].storageClass;
+                copy.storageClasses[i].stackSize = classes[i].stackSize;
+            }
+            __instance.container.containerType = copy;
+            Copies.Add(copy.Pointer);
+            classes = copy.storageClasses;
+        }
         for (int i = 0; i < classes.Length; i++)
         {
             ItemContainerType.StorageClassData data = classes[i];

@@ -16,6 +16,20 @@ public sealed class BuildingStorageTests
         Assert.Equal(new[] { 60, 3 }, Host.Initialize(seeds));
     }
 
+    [Fact]
+    public void ContainersSharingATypeKeepTheirOwnLimitsAndLeaveTheTypeToCarts()
+    {
+        GameObject building = new GameObject("Storehouse");
+        ItemContainerComponent seeds = Scene.Container(building, "Storage_Seeds", 20);
+        ItemContainerComponent stone = Scene.Container(building, "Storage_Stone_Raw", 20);
+        ItemContainerComponent cart = Scene.Container(Scene.Vehicle("Cart"), "Cart_MediumItems", 20);
+        seeds.container.containerType = stone.container.containerType = cart.container.containerType;
+        Host.Initialize(seeds);
+        Assert.Equal(new[] { 80 }, Host.Initialize(stone));
+        Assert.Equal(new[] { 60 }, Scene.StackSizes(seeds));
+        Assert.Equal(new[] { 1000 }, Host.Initialize(cart));
+    }
+
     [Theory]
     [InlineData("Storage_Wood_LongSticks", 20, 200)]
     [InlineData("Storage_Stone_Raw", 20, 80)]

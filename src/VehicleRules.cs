@@ -46,12 +46,12 @@ internal static class VehicleRules
             // small classes whose stack is 1. With multiplier 5, a medium stack of 20 becomes
             // 1000, a small stack of 1 becomes 50, a small stack of 10 becomes 50, and a large
             // stack of 4 becomes 20.
-            long ordinary = multiplier * (medium || small && source.stackSize == 1 ? 10L : 1L);
+            long factor = multiplier * (medium || small && source.stackSize == 1 ? 10L : 1L);
             ItemContainerType.StorageClassData data = new ItemContainerType.StorageClassData();
             data.storageClass = source.storageClass;
             // Non-positive sizes are copied unchanged. The long product is capped at int.MaxValue
             // before the narrowing cast.
-            data.stackSize = source.stackSize <= 0 ? source.stackSize : (int)System.Math.Min(int.MaxValue, source.stackSize * ordinary);
+            data.stackSize = source.stackSize <= 0 ? source.stackSize : (int)System.Math.Min(int.MaxValue, source.stackSize * factor);
             copiedClasses[i] = data;
         }
         copy.storageClasses = copiedClasses;
